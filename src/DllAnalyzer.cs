@@ -252,7 +252,7 @@ namespace DllAnalyzer
 		{
 			Text = m_tLanguage.EntryGetString("FrmFindReplace.Caption", "Find / replace");
 			LblFind.Text = m_tLanguage.EntryGetString("FrmFindReplace.LblFind", "Search for");
-			ChkFindCaseSensitive.Text = m_tLanguage.EntryGetString("FrmFindReplace.ChkFindCaseSensitive", "Case senstive");
+			ChkFindCaseSensitive.Text = m_tLanguage.EntryGetString("FrmFindReplace.ChkFindCaseSensitive", "Case sensitive");
 			BtnFind.Text = m_tLanguage.EntryGetString("FrmFindReplace.BtnFind", "Find");
 			BtnFindNext.Text = m_tLanguage.EntryGetString("FrmFindReplace.BtnFindNext", "Find next");
 			LblReplace.Text = m_tLanguage.EntryGetString("FrmFindReplace.LblReplace", "Replace with");
