@@ -220,36 +220,39 @@ namespace DllAnalyzer
                 return false;
             }
 
-            try
-            {
-                // Only the first four bytes of the name table are read, so only they are checked.
-                if (!IsInMappedRange(pResultPointer, sizeof(Int32), lMappedBase, lMappedEnd))
-                {
-                    UnMapAndLoad(pImage);
-                    sErrorMessage = "ImageRvaToVa:tExportDirectory.AddressOfNames failed";
-                    return false;
-                }
-
-                //RVa to Pointer
-                pResultPointer = ImageRvaToVa(pImage.FileHeader, pImage.MappedAddress, 
-                    (UInt32)Marshal.ReadInt32(pResultPointer), IntPtr.Zero);
-                if (pResultPointer == IntPtr.Zero)
-                {
-                    UnMapAndLoad(pImage);
-                    sErrorMessage = "ImageRvaToVa:(UInt32)Marshal.ReadInt32(pResultPointer) failed";
-                    return false;
-                }
-            }
-            catch (Exception)
-            {
-                sErrorMessage = "ImageRvaToVa:(UInt32)Marshal.ReadInt32(pResultPointer) exception";
-                return false;
-            }
-
+            // Name i is the string at the RVA held by entry i of the name pointer table.
+            IntPtr pNameTable = pResultPointer;
             try
             {
                 for (int i = 0; i < expCount; i++)
                 {
+                    try
+                    {
+                        // Each entry of the name pointer table is checked before it is read.
+                        pResultPointer = new IntPtr(pNameTable.ToInt64() + sizeof(Int32) * i);
+                        if (!IsInMappedRange(pResultPointer, sizeof(Int32), lMappedBase, lMappedEnd))
+                        {
+                            UnMapAndLoad(pImage);
+                            sErrorMessage = "ImageRvaToVa:tExportDirectory.AddressOfNames failed";
+                            return false;
+                        }
+
+                        //RVa to Pointer
+                        pResultPointer = ImageRvaToVa(pImage.FileHeader, pImage.MappedAddress, 
+                            (UInt32)Marshal.ReadInt32(pResultPointer), IntPtr.Zero);
+                        if (pResultPointer == IntPtr.Zero)
+                        {
+                            UnMapAndLoad(pImage);
+                            sErrorMessage = "ImageRvaToVa:(UInt32)Marshal.ReadInt32(pResultPointer) failed";
+                            return false;
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        sErrorMessage = "ImageRvaToVa:(UInt32)Marshal.ReadInt32(pResultPointer) exception";
+                        return false;
+                    }
+
                     // A negative length means no terminator was found before the end of the
                     // file-sized window, so listing stops and the names collected so far are still
                     // returned.
@@ -267,16 +270,6 @@ namespace DllAnalyzer
                     else if (bSkipEmptyNames == false)
                     {
                         vsTemp.Add(sTemp);
-                    }
-
-                    // The pointer is not advanced after the last name, so it never moves past the
-                    // final terminator.
-                    if (i < (expCount - 1))
-                    {
-                        // Names are read as packed back to back: the next one starts one byte past
-                        // the terminator of this one, so only the first entry of the name pointer
-                        // table is followed.
-                        pResultPointer = new IntPtr(pResultPointer.ToInt64() + (iNameLength + 1));
                     }
                 }
 
