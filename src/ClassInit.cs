@@ -96,7 +96,7 @@ namespace DllAnalyzer
 		{
 			try
 			{
-				using (StreamReader tReader = new StreamReader(sFileName, GetEncoding(), bDetectEncoding))
+				using (StreamReader tReader = new StreamReader(sFileName, GetEncoding(m_sCharset), bDetectEncoding))
 				{
 					string sLine;
 					while ((sLine = tReader.ReadLine()) != null)
@@ -119,7 +119,7 @@ namespace DllAnalyzer
 		{
 			try
 			{
-				using (StreamWriter tWriter = new StreamWriter(sFileName, bAppend, GetEncoding()))
+				using (StreamWriter tWriter = new StreamWriter(sFileName, bAppend, GetEncoding(m_sCharset)))
 				{
 					foreach (string sKey in m_saKeys)
 						tWriter.WriteLine(sKey + "=" + m_tEntries[sKey]);
@@ -129,9 +129,12 @@ namespace DllAnalyzer
 			return true;
 		}
 
-		private Encoding GetEncoding()
+		/// <summary>
+		/// The encoding that the charset names; an empty name gives the system's default encoding.
+		/// </summary>
+		public static Encoding GetEncoding(string sCharset)
 		{
-			return m_sCharset == "" ? Encoding.Default : Encoding.GetEncoding(m_sCharset);
+			return sCharset == "" ? Encoding.Default : Encoding.GetEncoding(sCharset);
 		}
 	}
 }

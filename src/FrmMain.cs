@@ -204,7 +204,7 @@ namespace DllAnalyzer
 		{
 			try
 			{
-				File.WriteAllText(sFileName, sText, tOptions.m_sCharset == "" ? Encoding.Default : Encoding.GetEncoding(tOptions.m_sCharset));
+				File.WriteAllText(sFileName, sText, ClassInit.GetEncoding(tOptions.m_sCharset));
 			}
 			catch (Exception) { return false; }
 			return true;
