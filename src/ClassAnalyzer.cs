@@ -63,13 +63,15 @@ namespace DllAnalyzer
             public IntPtr MappedAddress;
             public IntPtr FileHeader; //IMAGE_NT_HEADERS
             public IntPtr LastRvaSection; //IMAGE_SECTION_HEADER
-            public UInt64 NumberOfSections;
+            public UInt32 NumberOfSections;
             public IntPtr Sections; //IMAGE_SECTION_HEADER
-            public UInt64 Characteristics;
-            public bool fSystemImage;
-            public bool fDOSImage;
-            public IntPtr Links; //LIST_ENTRY
-            public UInt64 SizeOfImage;
+            public UInt32 Characteristics;
+            [MarshalAs(UnmanagedType.U1)] public bool fSystemImage;
+            [MarshalAs(UnmanagedType.U1)] public bool fDOSImage;
+            [MarshalAs(UnmanagedType.U1)] public bool fReadOnly;
+            public byte Version;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)] public IntPtr[] Links; //LIST_ENTRY
+            public UInt32 SizeOfImage;
         }
 
         public struct LOADED_IMAGE_OLD
@@ -128,7 +130,7 @@ namespace DllAnalyzer
         public static extern bool MapAndLoad(string ImageName, string DllPath, out LOADED_IMAGE LoadedImage, bool DotDll, bool ReadOnly);
 
         [DllImport("imagehlp.dll", SetLastError = true)]
-        public static extern bool UnMapAndLoad(LOADED_IMAGE LoadedImage);
+        public static extern bool UnMapAndLoad(ref LOADED_IMAGE LoadedImage);
 
         [DllImport("imagehlp.dll", SetLastError = true)]
         public static extern IntPtr ImageDirectoryEntryToDataEx(IntPtr Base, bool MappedAsImage, UInt16 DirectoryEntry,
@@ -170,7 +172,7 @@ namespace DllAnalyzer
                     pResultPointer = ImageDirectoryEntryToDataEx(pImage.MappedAddress, false, usExportType, out size, out pFoundHeader);
                     if (pResultPointer == IntPtr.Zero)
                     {
-                        UnMapAndLoad(pImage);
+                        UnMapAndLoad(ref pImage);
                         sErrorMessage = "ImageDirectoryEntryToDataEx:tImage.MappedAddress failed";
                         return false;
                     }
@@ -195,7 +197,7 @@ namespace DllAnalyzer
             {
                 if (!IsInMappedRange(pResultPointer, Marshal.SizeOf(typeof(IMAGE_EXPORT_DIRECTORY)), lMappedBase, lMappedEnd))
                 {
-                    UnMapAndLoad(pImage);
+                    UnMapAndLoad(ref pImage);
                     sErrorMessage = "ImageDirectoryEntryToDataEx:tImage.MappedAddress failed";
                     return false;
                 }
@@ -209,7 +211,7 @@ namespace DllAnalyzer
                 pResultPointer = ImageRvaToVa(pImage.FileHeader, pImage.MappedAddress, tExportDirectory.AddressOfNames, IntPtr.Zero);
                 if (pResultPointer == IntPtr.Zero)
                 {
-                    UnMapAndLoad(pImage);
+                    UnMapAndLoad(ref pImage);
                     sErrorMessage = "ImageRvaToVa:tExportDirectory.AddressOfNames failed";
                     return false;
                 }
@@ -232,7 +234,7 @@ namespace DllAnalyzer
                         pResultPointer = new IntPtr(pNameTable.ToInt64() + sizeof(Int32) * i);
                         if (!IsInMappedRange(pResultPointer, sizeof(Int32), lMappedBase, lMappedEnd))
                         {
-                            UnMapAndLoad(pImage);
+                            UnMapAndLoad(ref pImage);
                             sErrorMessage = "ImageRvaToVa:tExportDirectory.AddressOfNames failed";
                             return false;
                         }
@@ -242,7 +244,7 @@ namespace DllAnalyzer
                             (UInt32)Marshal.ReadInt32(pResultPointer), IntPtr.Zero);
                         if (pResultPointer == IntPtr.Zero)
                         {
-                            UnMapAndLoad(pImage);
+                            UnMapAndLoad(ref pImage);
                             sErrorMessage = "ImageRvaToVa:(UInt32)Marshal.ReadInt32(pResultPointer) failed";
                             return false;
                         }
@@ -274,7 +276,7 @@ namespace DllAnalyzer
                 }
 
                 saFunctions = vsTemp.ToArray();
-                UnMapAndLoad(pImage);
+                UnMapAndLoad(ref pImage);
             }
             catch (Exception)
             {
@@ -329,7 +331,7 @@ namespace DllAnalyzer
                     IntPtr pResultPointer = ImageDirectoryEntryToDataEx(tImage.MappedAddress, false, usExportType, out size, out pFoundHeader);
                     if (pResultPointer == IntPtr.Zero)
                     {
-                        UnMapAndLoad(tImage);
+                        UnMapAndLoad(ref tImage);
                         return false;
                     }
                     return true;

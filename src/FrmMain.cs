@@ -151,7 +151,7 @@ namespace DllAnalyzer
 					tText.Append("Characteristics: 0x" + tImage.Characteristics.ToString("X4") + sLF);
 					tText.Append("Size of image: " + tImage.SizeOfImage.ToString() + " bytes" + sLF);
 					tText.Append(ClassOptions.DLL_TEXTFEED);
-					ClassAnalyzer.UnMapAndLoad(tImage);
+					ClassAnalyzer.UnMapAndLoad(ref tImage);
 				}
 
 				if (tOptions.m_bAddVersionInfo && File.Exists(sFileName))

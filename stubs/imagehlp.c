@@ -13,20 +13,22 @@
 #include <sys/mman.h>
 #include <sys/stat.h>
 
-/* The layout that ClassAnalyzer.LOADED_IMAGE declares (88 bytes on 64-bit). */
+/* Windows' LOADED_IMAGE layout, which ClassAnalyzer.LOADED_IMAGE declares (88 bytes on 64-bit). */
 typedef struct {
 	char *ModuleName;
 	void *hFile;
 	unsigned char *MappedAddress;
 	unsigned char *FileHeader;
 	unsigned char *LastRvaSection;
-	uint64_t NumberOfSections;
+	uint32_t NumberOfSections;
 	unsigned char *Sections;
-	uint64_t Characteristics;
-	int32_t fSystemImage;
-	int32_t fDOSImage;
-	void *Links;
-	uint64_t SizeOfImage;
+	uint32_t Characteristics;
+	unsigned char fSystemImage;
+	unsigned char fDOSImage;
+	unsigned char fReadOnly;
+	unsigned char Version;
+	void *Links[2];
+	uint32_t SizeOfImage;
 } LOADED_IMAGE;
 
 /* Each file is mapped just behind one read-only page that holds MAPPING_MAGIC and the file's
@@ -82,7 +84,7 @@ int MapAndLoad(const char *ImageName, const char *DllPath, LOADED_IMAGE *LoadedI
 {
 	struct stat tStat;
 	size_t nPage = (size_t)sysconf(_SC_PAGESIZE);
-	(void)DllPath; (void)DotDll; (void)ReadOnly;
+	(void)DllPath; (void)DotDll;
 	memset(LoadedImage, 0, sizeof(LOADED_IMAGE));
 	int iFile = ImageName != NULL ? open(ImageName, O_RDONLY) : -1;
 	if (iFile < 0)
@@ -119,19 +121,20 @@ int MapAndLoad(const char *ImageName, const char *DllPath, LOADED_IMAGE *LoadedI
 	LoadedImage->Sections = pNt + 24 + Read16(pNt + 20);
 	LoadedImage->LastRvaSection = LoadedImage->Sections;
 	LoadedImage->Characteristics = Read16(pNt + 22);
+	LoadedImage->fReadOnly = ReadOnly != 0;
 	if (Read16(pNt + 20) >= 60)
 		LoadedImage->SizeOfImage = Read32(pNt + 24 + 56);
 	return 1;
 }
 
-int UnMapAndLoad(LOADED_IMAGE LoadedImage)
+int UnMapAndLoad(LOADED_IMAGE *LoadedImage)
 {
 	size_t nPage = (size_t)sysconf(_SC_PAGESIZE);
-	size_t nSize = MappedSize(LoadedImage.MappedAddress);
+	size_t nSize = MappedSize(LoadedImage->MappedAddress);
 	if (nSize == 0)
 		return 0;
-	munmap(LoadedImage.MappedAddress - nPage, nPage + nSize);
-	free(LoadedImage.ModuleName);
+	munmap(LoadedImage->MappedAddress - nPage, nPage + nSize);
+	free(LoadedImage->ModuleName);
 	return 1;
 }
 

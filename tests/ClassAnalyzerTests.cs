@@ -65,8 +65,8 @@ namespace DllAnalyzer.Tests
 
 			ClassAnalyzer.LOADED_IMAGE tImage = new ClassAnalyzer.LOADED_IMAGE();
 			Assert.True(tAnalyzer.GetHeaderInfo(TestHome.DATA + "sample.dll", ClassAnalyzer.IMAGE_DIRECTORY_ENTRY_EXPORT, ref tImage));
-			Assert.Equal(12UL, tImage.NumberOfSections);
-			Assert.True(ClassAnalyzer.UnMapAndLoad(tImage));
+			Assert.Equal(12U, tImage.NumberOfSections);
+			Assert.True(ClassAnalyzer.UnMapAndLoad(ref tImage));
 			Assert.False(tAnalyzer.GetHeaderInfo(TestHome.DATA + "noexports.exe", ClassAnalyzer.IMAGE_DIRECTORY_ENTRY_EXPORT, ref tImage));
 		}
 	}

@@ -65,7 +65,7 @@ namespace DllAnalyzer.Tests
 			Assert.Equal(5, saBlocks.Length);
 			Assert.StartsWith("File: " + Path.GetFullPath(SAMPLE) + "\r\nSize: 13312 bytes\r\nLast write time: " +
 				File.GetLastWriteTime(SAMPLE).ToString(ClassOptions.DLL_DATETIME_FORMAT), saBlocks[0]);
-			Assert.StartsWith("Machine type: IMAGE_FILE_MACHINE_AMD64\r\nNumber of sections: 12\r\n", saBlocks[1]);
+			Assert.Equal("Machine type: IMAGE_FILE_MACHINE_AMD64\r\nNumber of sections: 12\r\nCharacteristics: 0x222E\r\nSize of image: 57344 bytes\r\n", saBlocks[1]);
 			Assert.Contains("File version: 1.2.3.4\r\n", saBlocks[2]);
 			Assert.Contains("Company: Sample Company\r\n", saBlocks[2]);
 			using (MD5 tMD5 = MD5.Create())
