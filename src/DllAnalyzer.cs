@@ -129,16 +129,16 @@ namespace DllAnalyzer
 
 		private void BtnReplace_Click(object sender, System.EventArgs e)
 		{
+			if ((m_tTextCtrl == null) || (m_tTextCtrl.Text == "") || (CbbFind.Text == ""))
+			{
+				return;
+			}
+
 			int iSelStart = m_tTextCtrl.SelectionStart;
 			int iSelLength = m_tTextCtrl.SelectionLength;
 
 			String sText = m_tTextCtrl.Text;
 			String sReplace = CbbReplace.Text;
-
-			if ((m_tTextCtrl == null) || (sText == "") || (CbbFind.Text == ""))
-			{
-				return;
-			}
 
 			// The current selection is replaced whether or not it matches the find text. With an
 			// empty selection, the replacement is inserted at the caret.
@@ -160,12 +160,12 @@ namespace DllAnalyzer
 
 		private void BtnReplaceAll_Click(object sender, System.EventArgs e)
 		{
-			String sText = m_tTextCtrl.Text;
-
-			if ((m_tTextCtrl == null) || (sText == "") || (CbbFind.Text == ""))
+			if ((m_tTextCtrl == null) || (m_tTextCtrl.Text == "") || (CbbFind.Text == ""))
 			{
 				return;
 			}
+
+			String sText = m_tTextCtrl.Text;
 
 			// The case-insensitive path goes through Regex, because String.Replace here has no
 			// ignore-case form.
@@ -195,7 +195,10 @@ namespace DllAnalyzer
 		private void BtnCancel_Click(object sender, System.EventArgs e)
 		{
 			// Restores the text saved by SetTextBoxCtrl, undoing every replace made since then.
-			m_tTextCtrl.Text = m_sTextBefore;
+			if (m_tTextCtrl != null)
+			{
+				m_tTextCtrl.Text = m_sTextBefore;
+			}
 			this.Close();
 		}
 

@@ -134,6 +134,14 @@ namespace DllAnalyzer.Tests
 			Assert.Equal("XlphX\r\nBetX\r\nGXmmX\r\n", tResult.Text);
 			((Button)Ctrl(tFrmFind, "BtnCancel")).PerformClick();
 			Assert.Equal("Alpha\r\nBeta\r\nGamma\r\n", tResult.Text);
+
+			// A dialog that has no text box to work on changes nothing and closes on Cancel.
+			tFrmFind = new FrmFindReplace(m_tOptions.m_tFont, FrmMain.LoadLanguage(m_tOptions), m_tOptions);
+			tFrmFind.Show();
+			Ctrl(tFrmFind, "CbbFind").Text = "a";
+			foreach (string sName in new[] { "BtnReplace", "BtnReplaceAll", "BtnCancel" })
+				((Button)Ctrl(tFrmFind, sName)).PerformClick();
+			Assert.True(tFrmFind.IsDisposed);
 		}
 
 		[Fact]
