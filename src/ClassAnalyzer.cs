@@ -350,9 +350,10 @@ namespace DllAnalyzer
         /// </summary>
         public MachineType GetDllMachineType(string sDllName)
         {
+            FileStream fs = null;
             try
             {
-                FileStream fs = new FileStream(sDllName, FileMode.Open, FileAccess.Read);
+                fs = new FileStream(sDllName, FileMode.Open, FileAccess.Read);
                 BinaryReader br = new BinaryReader(fs);
 
                 // Offset 0x3C of the DOS header holds the file offset of the PE header.
@@ -379,6 +380,10 @@ namespace DllAnalyzer
             }
             catch (Exception)
             {
+                if (fs != null)
+                {
+                    fs.Close();
+                }
                 return MachineType.IMAGE_FILE_MACHINE_UNKNOWN;
             }
         }

@@ -468,9 +468,11 @@ namespace DllAnalyzer
 			{
 				// on *nix platforms, an empty Graphics object will returned by call "CreateGraphics()",
 				// so we check the Windows API to get absolute DPI value
-				Graphics g = Graphics.FromHwnd(IntPtr.Zero); // returns a Graphics object for the entire screen
-				// DPI is truncated to an integer; any failure gives the 96 default.
-				iRetVal = (int)g.DpiX;
+				using (Graphics g = Graphics.FromHwnd(IntPtr.Zero)) // returns a Graphics object for the entire screen
+				{
+					// DPI is truncated to an integer; any failure gives the 96 default.
+					iRetVal = (int)g.DpiX;
+				}
 			}
 			catch (Exception) { iRetVal = DLL_DEF_DPI; }
 			return iRetVal;
