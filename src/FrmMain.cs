@@ -89,9 +89,10 @@ namespace DllAnalyzer
 			if (tOptions.m_sLanguageName == ClassOptions.LANGUAGE_INTERNAL)
 				return tLanguage;
 
-			for (int i = 0; tLanguages.EntryGetString(ClassOptions.LANGUAGE_NAME + i.ToString(), null) != null; i++)
+			string sName;
+			for (int i = 0; (sName = tLanguages.EntryGetString(ClassOptions.LANGUAGE_NAME + i.ToString(), null)) != null; i++)
 			{
-				if (tLanguages.EntryGetString(ClassOptions.LANGUAGE_NAME + i.ToString(), "") == tOptions.m_sLanguageName)
+				if (sName == tOptions.m_sLanguageName)
 				{
 					tOptions.m_sLanguageFile = tOptions.m_sHomeBase + tLanguages.EntryGetString(ClassOptions.LANGUAGE_FILENAME + i.ToString(), "");
 					tLanguage.LoadFromFile(tOptions.m_sLanguageFile, true);
