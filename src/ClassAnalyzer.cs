@@ -147,7 +147,7 @@ namespace DllAnalyzer
         public bool ExtractFunctions(string sDllName, ref string[] saFunctions, UInt16 usExportType, 
             bool bSkipEmptyNames, ref string sErrorMessage)
         {
-            LOADED_IMAGE pImage = new LOADED_IMAGE();
+            LOADED_IMAGE tImage = new LOADED_IMAGE();
             IMAGE_SECTION_HEADER pFoundHeader;
             IMAGE_EXPORT_DIRECTORY tExportDirectory;
             List<string> vsTemp = new List<string>();
@@ -162,25 +162,25 @@ namespace DllAnalyzer
             saFunctions = new string[0];
             try
             {
-                if (!MapAndLoad(sDllName, null, out pImage, true, true))
+                if (!MapAndLoad(sDllName, null, out tImage, true, true))
                 {
                     sErrorMessage = "MapAndLoad failed";
                     return false;
                 }
                 else
                 {
-                    pResultPointer = ImageDirectoryEntryToDataEx(pImage.MappedAddress, false, usExportType, out size, out pFoundHeader);
+                    pResultPointer = ImageDirectoryEntryToDataEx(tImage.MappedAddress, false, usExportType, out size, out pFoundHeader);
                     if (pResultPointer == IntPtr.Zero)
                     {
-                        UnMapAndLoad(ref pImage);
+                        UnMapAndLoad(ref tImage);
                         sErrorMessage = "ImageDirectoryEntryToDataEx:tImage.MappedAddress failed";
                         return false;
                     }
 
                     // When the loader gives no module name, the path that was passed in is used to
                     // size the window.
-                    string sMappedName = Marshal.PtrToStringAnsi(pImage.ModuleName) ?? sDllName;
-                    lMappedBase = pImage.MappedAddress.ToInt64();
+                    string sMappedName = Marshal.PtrToStringAnsi(tImage.ModuleName) ?? sDllName;
+                    lMappedBase = tImage.MappedAddress.ToInt64();
                     // The accepted window is the mapped base plus the length of the file on disk,
                     // which bounds every later read of the export directory, the name table and
                     // the names.
@@ -197,7 +197,7 @@ namespace DllAnalyzer
             {
                 if (!IsInMappedRange(pResultPointer, Marshal.SizeOf(typeof(IMAGE_EXPORT_DIRECTORY)), lMappedBase, lMappedEnd))
                 {
-                    UnMapAndLoad(ref pImage);
+                    UnMapAndLoad(ref tImage);
                     sErrorMessage = "ImageDirectoryEntryToDataEx:tImage.MappedAddress failed";
                     return false;
                 }
@@ -208,10 +208,10 @@ namespace DllAnalyzer
                 expCount = (int)tExportDirectory.NumberOfNames;
 
                 //RVa to Pointer
-                pResultPointer = ImageRvaToVa(pImage.FileHeader, pImage.MappedAddress, tExportDirectory.AddressOfNames, IntPtr.Zero);
+                pResultPointer = ImageRvaToVa(tImage.FileHeader, tImage.MappedAddress, tExportDirectory.AddressOfNames, IntPtr.Zero);
                 if (pResultPointer == IntPtr.Zero)
                 {
-                    UnMapAndLoad(ref pImage);
+                    UnMapAndLoad(ref tImage);
                     sErrorMessage = "ImageRvaToVa:tExportDirectory.AddressOfNames failed";
                     return false;
                 }
@@ -234,17 +234,17 @@ namespace DllAnalyzer
                         pResultPointer = new IntPtr(pNameTable.ToInt64() + sizeof(Int32) * i);
                         if (!IsInMappedRange(pResultPointer, sizeof(Int32), lMappedBase, lMappedEnd))
                         {
-                            UnMapAndLoad(ref pImage);
+                            UnMapAndLoad(ref tImage);
                             sErrorMessage = "ImageRvaToVa:tExportDirectory.AddressOfNames failed";
                             return false;
                         }
 
                         //RVa to Pointer
-                        pResultPointer = ImageRvaToVa(pImage.FileHeader, pImage.MappedAddress, 
+                        pResultPointer = ImageRvaToVa(tImage.FileHeader, tImage.MappedAddress, 
                             (UInt32)Marshal.ReadInt32(pResultPointer), IntPtr.Zero);
                         if (pResultPointer == IntPtr.Zero)
                         {
-                            UnMapAndLoad(ref pImage);
+                            UnMapAndLoad(ref tImage);
                             sErrorMessage = "ImageRvaToVa:(UInt32)Marshal.ReadInt32(pResultPointer) failed";
                             return false;
                         }
@@ -276,7 +276,7 @@ namespace DllAnalyzer
                 }
 
                 saFunctions = vsTemp.ToArray();
-                UnMapAndLoad(ref pImage);
+                UnMapAndLoad(ref tImage);
             }
             catch (Exception)
             {
