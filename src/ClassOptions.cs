@@ -454,7 +454,7 @@ namespace DllAnalyzer
 			// test if charset is available in System
 			try
 			{
-				Encoding tEnc = Encoding.GetEncoding(sCharset); // test charset by loading it
+				Encoding.GetEncoding(sCharset); // test charset by loading it
 				sRetCharset = sCharset; // on no exception thrown -> save test result 
 			}
 			catch (Exception) { sRetCharset = DLL_CHARSET_DEF; }
